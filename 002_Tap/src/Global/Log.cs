@@ -1,0 +1,12 @@
+using System.Security.Cryptography;
+
+namespace Tap.Global
+{
+    public static class Log
+    {
+        public static void WriteLine(string text)
+        {
+            
+        }
+    }
+}

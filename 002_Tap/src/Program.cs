@@ -2,7 +2,6 @@ using System;
 
 using Tap.Error;
 using Tap.Global;
-using Tap.UI;
 
 namespace Tap
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using Tap.Emitters;
 using Tap.Screens;
 using FlatRedBall;
 using System.IO;
@@ -9,8 +8,6 @@ using FlatRedBall.Input;
 using FlatRedBall.Instructions;
 using FlatRedBall.AI.Pathfinding;
 
-using Tap.Lights;
-using Tap.UI;
 using Tap.Data;
 
 using Microsoft.Xna.Framework;

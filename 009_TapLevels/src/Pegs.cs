@@ -10,7 +10,7 @@ using Tap.Utilities.Audio;
 using Tap.Utilities.Logic;
 using FlatRedBall.Math;
 using FlatRedBall.Math.Geometry;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 #if FRB_MDX
 using Vector3 = Microsoft.DirectX.Vector3;

@@ -6,7 +6,7 @@ namespace Tap.Global
     {
         public static void WriteLine(string text)
         {
-            
+            System.Console.WriteLine(text);
         }
     }
 }

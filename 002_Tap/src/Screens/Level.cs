@@ -13,7 +13,6 @@ using Tap.Utilities.Game;
 using Camera = FlatRedBall.Camera;
 using Tap.Data;
 using Tap.Powerups;
-using Tap.Screens.Menus;
 using Microsoft.Xna.Framework.Input;
 using Layer = FlatRedBall.Graphics.Layer;
 

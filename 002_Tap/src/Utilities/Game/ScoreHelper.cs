@@ -12,7 +12,7 @@ using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Localization;
 using FlatRedBall.Math.Geometry;
-using Color = Microsoft.Xna.Framework.Graphics.Color;
+using Color = Microsoft.Xna.Framework.Color;
 
 using Tap.Entities;
 using Tap.Utilities.Camera;

@@ -39,6 +39,11 @@ namespace Tap.Error
 
         protected override void Initialize()
         {
+            // MonoGame sizes the window to the back buffer only when a change is applied, as
+            // base.Initialize would do: the crash screen is a window of the game's size.
+            GraphicsDeviceManager graphics = (GraphicsDeviceManager)Services.GetService(typeof(IGraphicsDeviceManager));
+            graphics.IsFullScreen = false;
+            graphics.ApplyChanges();
             // base.Initialize is not called, so content is loaded only through this explicit call,
             // before gamer services are set up.
             LoadContent();

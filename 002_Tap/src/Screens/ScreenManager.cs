@@ -4,6 +4,7 @@
  * it and starts the next.
  */
 using System;
+using System.Reflection;
 
 namespace Tap.Screens
 {
@@ -41,7 +42,8 @@ namespace Tap.Screens
         internal static Screen CreateScreen(string screenTypeFullName)
         {
             Type screenType = typeof(ScreenManager).Assembly.GetType(screenTypeFullName, true);
-            return (Screen)Activator.CreateInstance(screenType);
+            // Unwrapped, so that the crash screen shows what went wrong inside the screen.
+            return (Screen)Activator.CreateInstance(screenType, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DoNotWrapExceptions, null, null, null);
         }
     }
 }

@@ -19,7 +19,8 @@ namespace Tap.Tests
     {
         private static readonly TimeSpan Frame = TimeSpan.FromSeconds(1 / 60.0);
         private readonly List<Keys> keys;
-        private GameTime time = new GameTime(TimeSpan.FromSeconds(1), TimeSpan.Zero);
+        /// <summary>One clock for every game that the tests start, as the engine's time never runs back.</summary>
+        private static GameTime time = new GameTime(TimeSpan.FromSeconds(1), TimeSpan.Zero);
 
         /// <summary>The game reads its Content folder, levels included, from the working folder.</summary>
         [ModuleInitializer]

@@ -41,6 +41,12 @@ namespace FlatRedBall.Graphics.Particle
             return list;
         }
 
+        /// <summary>The first emitter, made blank on a placeholder; null on an empty list.</summary>
+        public Emitter FirstOrDefault()
+        {
+            return MakeBlank == null && Count == 0 ? null : this[0];
+        }
+
         public EmitterList Clone()
         {
             EmitterList copy = MakeBlank == null ? new EmitterList() : MakePlaceholder();

@@ -35,7 +35,7 @@ namespace Tap.Levels
         #endregion
 
         #region Activity
-        private bool done = true;
+        private bool done = false;
         public void Activity()
         {
             if (!done)

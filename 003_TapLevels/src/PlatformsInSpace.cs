@@ -28,7 +28,7 @@ namespace Tap.Levels
         /// <summary>
         /// Prevents the player and weapon tint from being applied more than once.
         /// </summary>
-        bool done = true;
+        bool done = false;
         #endregion
 
         #region Properties

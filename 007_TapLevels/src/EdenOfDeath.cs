@@ -30,7 +30,7 @@ namespace Tap.Levels
 			//Nothing to reset
 		}
 		
-		private bool done = true;
+		private bool done = false;
 		public void Activity()
 		{
 			snowEmitter.TimedEmit();

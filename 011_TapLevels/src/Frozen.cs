@@ -12,7 +12,7 @@ namespace Tap.Levels
     public class Frozen : ILevelLogic
     {
         // Variables
-        bool done = true;
+        bool done = false;
 
         EmitterList particleBlueprint;
         Emitter snowEmitter;

@@ -231,12 +231,12 @@ namespace Tap.Tests
         public void Job10_EachLevelsLogicLoadsFromItsDllAndRuns(string levelName)
         {
             var game = new GameRunner();
-            var arena = new Arena(levelName, "Avery", "Blake");
+            var arena = new Arena(game, levelName, "Avery", "Blake");
             Assert.Equal("Tap.Levels." + levelName, arena.Level.LevelLogic.GetType().FullName);
             Assert.Same(arena.Level, arena.Level.LevelLogic.Level);
 
             arena.Go();
-            arena.Step(game, 30);
+            arena.Step(30);
             arena.Level.LevelLogic.Activity();
             arena.Level.LevelLogic.Reset();
             arena.Level.Destroy();

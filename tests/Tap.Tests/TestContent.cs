@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FlatRedBall;
+using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
@@ -56,6 +57,8 @@ namespace Tap.Tests
                 scene.Sprites.Add(new Sprite { Name = "portal" + i, Position = new Vector3(-12 + 4 * i, 8, 0) });
             scene.Sprites.Add(new Sprite { Name = "SnowEmitter", Position = new Vector3(0, 10, 0) });
             scene.Sprites.Add(new Sprite { Name = "planet", Position = new Vector3(10, 10, -5) });
+            scene.Texts.Add(new Text { Name = "Name", DisplayText = "Test " + levelName });
+            scene.Texts.Add(new Text { Name = "Camera", Position = new Vector3(1, 2, 40) });
             ShapeCollection collision = new ShapeCollection();
             collision.AxisAlignedRectangles.Add(new AxisAlignedRectangle { Name = "Bounds", ScaleX = 30, ScaleY = 20 });
             collision.AxisAlignedRectangles.Add(new AxisAlignedRectangle { Name = "View", ScaleX = 20, ScaleY = 12 });
@@ -76,10 +79,26 @@ namespace Tap.Tests
         public readonly List<BaseWeapon> Weapons = new List<BaseWeapon>();
         public readonly List<Powerup> Powerups = new List<Powerup>();
 
-        public Arena(string levelName, params string[] characters)
+        private readonly GameRunner game;
+
+        public Arena(GameRunner game, string levelName, params string[] characters)
+            : this(game, levelName, null, characters)
         {
+        }
+
+        /// <summary>
+        /// With more content of the level's own, handed to its content manager first. The game's
+        /// intro is over by then, so that the welcome screen, which lets go of all players when it
+        /// opens, does not do it while the arena runs.
+        /// </summary>
+        public Arena(GameRunner game, string levelName, Action<string> levelContent, params string[] characters)
+        {
+            this.game = game;
+            game.StepUntil(() => GameData.menuState == GameData.MenuState.Welcome);
             string contentManagerName = Guid.NewGuid().ToString();
             TestContent.Level(levelName, contentManagerName);
+            if (levelContent != null)
+                levelContent(contentManagerName);
             for (int i = 0; i < characters.Length; i++)
                 GameData.Players.Add(new Player(i + 1, GameData.Controllers[4 + i]) { Name = characters[i] });
             Level = new LevelLoader(levelName, contentManagerName, Players, Weapons, Powerups);
@@ -103,6 +122,7 @@ namespace Tap.Tests
                 Players.Add(entity);
 
                 BaseWeapon weapon = new BaseWeapon(contentManagerName, false, player.GetWeaponName());
+                weapon.VisibleRepresentation.Sprites.FindByName(player.GetWeaponName()).Visible = true;
                 weapon.LevelCollision = Level.Collision;
                 weapon.AdditionalCollision = Level.Forcefield;
                 weapon.AddToManagers();
@@ -122,11 +142,11 @@ namespace Tap.Tests
         }
 
         /// <summary>Frames of the game, with the players' and weapons' own activity, as Level runs it.</summary>
-        public void Step(GameRunner game, int frames)
+        public void Step(int frames)
         {
             for (int i = 0; i < frames; i++)
             {
-                game.Step();
+                this.game.Step();
                 foreach (BasePlayer player in Players)
                     player.Activity();
                 foreach (BaseWeapon weapon in Weapons)

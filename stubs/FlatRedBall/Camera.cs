@@ -26,7 +26,6 @@ namespace FlatRedBall
         public float FieldOfView { get; set; }
         public float AspectRatio { get; set; }
         public bool DrawsWorld { get; set; } = true;
-        public SplitScreenViewport Viewport { get; private set; }
         public List<Layer> Layers { get; } = new List<Layer>();
 
         public Matrix View
@@ -39,9 +38,9 @@ namespace FlatRedBall
             get { return Matrix.CreatePerspectiveFieldOfView(FieldOfView, AspectRatio, 1, 1000); }
         }
 
+        /// <summary>Nothing is drawn, so there is no viewport to split.</summary>
         public void SetSplitScreenViewport(SplitScreenViewport viewport)
         {
-            Viewport = viewport;
         }
 
         public Layer AddLayer()

@@ -136,7 +136,7 @@ namespace FlatRedBall
     {
         public static class ShapeManager
         {
-            public static NameableList<Shape> Shapes { get; } = new NameableList<Shape>();
+            internal static NameableList<Shape> Shapes { get; } = new NameableList<Shape>();
 
             public static void AddCircle(Circle circle)
             {

@@ -39,7 +39,6 @@ namespace FlatRedBall
         public float XAcceleration { get { return Acceleration.X; } set { Acceleration.X = value; } }
         public float YAcceleration { get { return Acceleration.Y; } set { Acceleration.Y = value; } }
         public float ZAcceleration { get { return Acceleration.Z; } set { Acceleration.Z = value; } }
-        public float RelativeX { get { return RelativePosition.X; } set { RelativePosition.X = value; } }
         public float RelativeY { get { return RelativePosition.Y; } set { RelativePosition.Y = value; } }
         public float RelativeZ { get { return RelativePosition.Z; } set { RelativePosition.Z = value; } }
 
@@ -85,7 +84,7 @@ namespace FlatRedBall
                 list.Remove(this);
         }
 
-        public PositionedObject TopParent
+        internal PositionedObject TopParent
         {
             get { return Parent == null ? this : Parent.TopParent; }
         }

@@ -17,7 +17,6 @@ namespace FlatRedBall
         public float ScaleX { get; set; } = 1;
         public float ScaleY { get; set; } = 1;
         public float ScaleXVelocity { get; set; }
-        public float Red { get; set; }
         public float Green { get; set; }
         public float Blue { get; set; }
         public ColorOperation ColorOperation { get; set; }
@@ -64,7 +63,6 @@ namespace FlatRedBall
             copy.AlphaRate = AlphaRate;
             copy.ScaleX = ScaleX;
             copy.ScaleY = ScaleY;
-            copy.Red = Red;
             copy.Green = Green;
             copy.Blue = Blue;
             copy.ColorOperation = ColorOperation;

@@ -19,14 +19,10 @@ namespace FlatRedBall.Graphics
 
     public class BitmapFont
     {
+        /// <summary>The font's files are not in the project, and nothing draws text.</summary>
         public BitmapFont(string textureFile, string fontFile, string contentManagerName)
         {
-            TextureFile = textureFile;
-            FontFile = fontFile;
         }
-
-        public string TextureFile { get; }
-        public string FontFile { get; }
     }
 
     public class Layer

@@ -343,11 +343,17 @@ namespace Tap.Tests
 
             StartLevel(out game);
             game.Step();
-            Song levelSong = MediaPlayer.Queue.ActiveSong;
-            Assert.StartsWith("level", levelSong.Name);
-            Thread.Sleep(1500);
+            Assert.StartsWith("level", MediaPlayer.Queue.ActiveSong.Name);
+            // The one-second level song ends, and another follows it.
+            int changes = 0;
+            EventHandler<EventArgs> counted = (sender, args) => changes++;
+            MediaPlayer.MediaStateChanged += counted;
+            for (int i = 0; i < 50 && changes < 2; i++)
+                Thread.Sleep(100);
+            MediaPlayer.MediaStateChanged -= counted;
+            Assert.True(changes >= 2);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
-            Assert.NotEqual(TimeSpan.Zero, MediaPlayer.PlayPosition);
+            Assert.StartsWith("level", MediaPlayer.Queue.ActiveSong.Name);
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace FlatRedBall
         public float FieldOfView { get; set; }
         public float AspectRatio { get; set; }
         public bool DrawsWorld { get; set; } = true;
-        public List<Layer> Layers { get; } = new List<Layer>();
+        internal List<Layer> Layers { get; } = new List<Layer>();
 
         public Matrix View
         {

@@ -39,9 +39,9 @@ namespace FlatRedBall.Graphics
         public bool Visible { get; set; } = true;
         public float AlphaRate { get; set; }
         public float Scale { get; set; } = 1;
-        public float Red { get; set; } = 1;
-        public float Green { get; set; } = 1;
-        public float Blue { get; set; } = 1;
+        private float red = 1;
+        private float green = 1;
+        private float blue = 1;
 
         public float Alpha
         {
@@ -51,9 +51,9 @@ namespace FlatRedBall.Graphics
 
         public void SetColor(float red, float green, float blue)
         {
-            Red = red;
-            Green = green;
-            Blue = blue;
+            this.red = red;
+            this.green = green;
+            this.blue = blue;
         }
 
         /// <summary>Nothing is drawn, so there are no pixels to fit the text to.</summary>
@@ -79,7 +79,7 @@ namespace FlatRedBall.Graphics
             copy.Visible = Visible;
             copy.alpha = alpha;
             copy.Scale = Scale;
-            copy.SetColor(Red, Green, Blue);
+            copy.SetColor(red, green, blue);
             return copy;
         }
     }

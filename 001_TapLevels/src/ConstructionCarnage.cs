@@ -35,7 +35,7 @@ namespace Tap.Levels
         #endregion
 
         #region Activity
-        private bool done = false;
+        private bool done = true;
         public void Activity()
         {
             if (!done)

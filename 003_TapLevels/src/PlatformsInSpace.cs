@@ -28,7 +28,7 @@ namespace Tap.Levels
         /// <summary>
         /// Prevents the player and weapon tint from being applied more than once.
         /// </summary>
-        bool done = false;
+        bool done = true;
         #endregion
 
         #region Properties

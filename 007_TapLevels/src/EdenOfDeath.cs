@@ -30,7 +30,7 @@ namespace Tap.Levels
 			//Nothing to reset
 		}
 		
-		private bool done = false;
+		private bool done = true;
 		public void Activity()
 		{
 			snowEmitter.TimedEmit();

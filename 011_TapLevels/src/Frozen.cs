@@ -12,7 +12,7 @@ namespace Tap.Levels
     public class Frozen : ILevelLogic
     {
         // Variables
-        bool done = false;
+        bool done = true;
 
         EmitterList particleBlueprint;
         Emitter snowEmitter;

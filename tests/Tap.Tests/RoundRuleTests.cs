@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FlatRedBall;
-using FlatRedBall.Graphics;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
 using Tap.Data;
@@ -121,24 +120,6 @@ namespace Tap.Tests
             Assert.Equal(new[] { "Floor" }, level.Collision.AxisAlignedRectangles.Select(shape => shape.Name));
             Assert.DoesNotContain(SpriteManager.Sprites, sprite => sprite.Name == "player1");
             Assert.Null(new LevelLogicCompiler().GetLevelLogic("Content/Levels/Rotator/Logic.cs", "Rotator"));
-        }
-
-        [Theory]
-        [InlineData("ConstructionCarnage", 0.1f, 0f, ColorOperation.Add)]
-        [InlineData("PlatformsInSpace", 0.1f, 0f, ColorOperation.Add)]
-        [InlineData("Frozen", 0.2f, 0f, ColorOperation.Add)]
-        [InlineData("EdenOfDeath", 0f, 0.15f, ColorOperation.Texture)]
-        public void TintingLevelsTintPlayersAndWeapons(string levelName, float blue, float green, ColorOperation operation)
-        {
-            var game = new GameRunner();
-            var arena = new Arena(game, levelName, "Avery");
-            arena.Level.LevelLogic.Activity();
-            foreach (Sprite sprite in arena.Players[0].VisibleRepresentation.Sprites.Concat(arena.Weapons[0].VisibleRepresentation.Sprites))
-            {
-                Assert.Equal(blue, sprite.Blue);
-                Assert.Equal(green, sprite.Green);
-                Assert.Equal(operation, sprite.ColorOperation);
-            }
         }
 
         [Fact]

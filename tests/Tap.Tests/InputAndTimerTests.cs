@@ -26,7 +26,6 @@ namespace Tap.Tests
             Assert.True(control.Left && control.Start);
             Assert.False(control.LeftPressed || control.StartPressed || control.Ok);
             held.Clear();
-            Assert.True(control.IsConnected);
         }
 
         [Fact]

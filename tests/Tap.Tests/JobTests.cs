@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Tap.Tests
 {
-    /// <summary>One test for each job of shared/JOBS.md, started the way a player starts it.</summary>
+    /// <summary>One test for each job the game offers, started the way a player starts it.</summary>
     public class JobTests
     {
         /// <summary>The intro screen's scene, as its content manager holds it.</summary>

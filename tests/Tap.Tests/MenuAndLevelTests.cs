@@ -151,7 +151,7 @@ namespace Tap.Tests
             Assert.Equal(-1, GameData.Players[0].KillScore);
             game.StepUntil(() => !player.IsAlive);
             game.StepUntil(() => player.IsAlive);
-            Assert.Equal(level.Players[0].X, 0);
+            Assert.Equal(0, level.Players[0].X);
         }
 
         [Fact]

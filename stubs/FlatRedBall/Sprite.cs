@@ -75,15 +75,6 @@ namespace FlatRedBall
 
     public class SpriteList : NameableList<Sprite>
     {
-        public bool Visible
-        {
-            set
-            {
-                foreach (Sprite sprite in this)
-                    sprite.Visible = value;
-            }
-        }
-
         public SpriteList FindSpritesWithNameContaining(string part)
         {
             SpriteList found = new SpriteList();

@@ -126,6 +126,27 @@ namespace Tap.Tests
         }
 
         [Fact]
+        public void DyingInTheThrowLeavesTheNextWeaponInHand()
+        {
+            var game = new GameRunner();
+            var arena = new Arena(game, "SpaceStation", "Avery");
+            BasePlayer player = arena.Players[0];
+            BaseWeapon weapon = arena.Weapons[0];
+            arena.Go();
+            arena.Step(30);
+            Arena.PickUp(player, weapon);
+            Hold(arena, 1, Keys.RightControl);
+            player.Die();
+            arena.Step(12);
+
+            player.Revive();
+            Arena.PickUp(player, weapon);
+            arena.Step(12);
+            Assert.True(player.HasWeapon);
+            Assert.False(weapon.IsInAction);
+        }
+
+        [Fact]
         public void StandingStillThrowsTheWayThePlayerFaces()
         {
             var game = new GameRunner();
@@ -282,6 +303,13 @@ namespace Tap.Tests
             var players = new List<PositionedObject> { new PositionedObject { X = -4 }, new PositionedObject { X = 8 } };
             helper.MoveSmoothTo(players, camera, bounds);
             Assert.Equal(5 + (2 - 5) * 0.05f, camera.X, 3);
+
+            // Players close together far from the origin are framed as close as players near it.
+            var near = new FlatRedBall.Camera("Global") { Position = camera.Position };
+            var far = new FlatRedBall.Camera("Global") { Position = camera.Position };
+            helper.MoveSmoothTo(new List<PositionedObject> { new PositionedObject { X = -1 }, new PositionedObject { X = 1 } }, near, bounds);
+            helper.MoveSmoothTo(new List<PositionedObject> { new PositionedObject { X = 20 }, new PositionedObject { X = 22 } }, far, bounds);
+            Assert.Equal(near.Z, far.Z, 3);
         }
     }
 }

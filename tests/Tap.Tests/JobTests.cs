@@ -38,12 +38,12 @@ namespace Tap.Tests
         }
 
         /// <summary>A level of the blank placeholder content for one player, through the loading screen.</summary>
-        internal static Level StartLevel(out GameRunner game, bool reviveOnDeath = false, int controller = 4)
+        internal static Level StartLevel(out GameRunner game, bool reviveOnDeath = false, int controller = 4, string levelName = "SpaceStation")
         {
             GameRunner.FreshStart();
             VictoryCondition.ReviveOnDeath = reviveOnDeath;
             GameData.Players.Add(new Player(1, GameData.Controllers[controller]) { Name = "Avery" });
-            GameData.LevelNameToLoad = "SpaceStation";
+            GameData.LevelNameToLoad = levelName;
             game = new GameRunner(typeof(LoadingScreen).FullName);
             VictoryCondition.ReviveOnDeath = reviveOnDeath;
             return game.StepUntil<Level>();

@@ -155,6 +155,42 @@ namespace Tap.Tests
         }
 
         [Fact]
+        public void APlayersActivityRunsOnceAFrame()
+        {
+            GameRunner game;
+            Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
+            game.Wait(2.5);
+            var frames = new FrameCounter();
+            level.Players[0].Powerups.Add(frames);
+            game.Step(10);
+            Assert.Equal(10, frames.Updates);
+        }
+
+        [Fact]
+        public void ALevelWithoutLogicPlaysItsRoundsToTheWinScreen()
+        {
+            string folder = LevelLoader.LevelsFolder + "NoLogic";
+            System.IO.Directory.CreateDirectory(folder);
+            foreach (string file in new[] { "/Scene.xnb", "/Collision.xnb" })
+                System.IO.File.Copy(LevelLoader.LevelsFolder + "SpaceStation" + file, folder + file, true);
+            GameRunner game;
+            JobTests.StartLevel(out game, levelName: "NoLogic");
+            VictoryCondition.RoundsToWin = 2;
+            game.StepUntil<WinScreen>();
+        }
+
+        /// <summary>A powerup that counts how often its player's activity runs.</summary>
+        private sealed class FrameCounter : IPowerup
+        {
+            public int Updates;
+            public string Name { get { return "FrameCounter"; } }
+            public string Description { get { return ""; } }
+            public void Apply(BasePlayer player) { }
+            public void Update() { Updates++; }
+            public void RemovePowerup(bool playSound) { }
+        }
+
+        [Fact]
         public void AWeaponBackFromABounceKillsItsThrowerButAShieldBouncesItOnce()
         {
             GameRunner game;

@@ -115,6 +115,7 @@ namespace Tap.Tests
             Assert.Equal("Test Frozen", level.Description.DisplayName);
             Assert.Equal(new Vector3(1, 2, 40), level.DefaultCameraPosition);
             Assert.Equal(4, level.PlayerSpawns.Count);
+            Assert.Equal(level.WeaponSpawns, level.PowerupSpawns);
             Assert.Equal("Bounds", level.LevelBounds.Name);
             Assert.Equal("View", level.CameraBounds.Name);
             Assert.Equal(new[] { "Floor" }, level.Collision.AxisAlignedRectangles.Select(shape => shape.Name));

@@ -125,7 +125,10 @@ namespace Tap.Data {
                 Description = new LevelDescription(SceneParser.GetTextDisplay(newScene, "Name"), levelNameToLoad);
                 PlayerSpawns = SceneParser.GetSpritePositions(newScene, "player");
                 WeaponSpawns = SceneParser.GetSpritePositions(newScene, "weapon");
-                PowerupSpawns = SceneParser.GetSpritePositions(newScene, "powerup") ?? WeaponSpawns;
+                PowerupSpawns = SceneParser.GetSpritePositions(newScene, "powerup");
+                if (PowerupSpawns.Count == 0) {
+                    PowerupSpawns = WeaponSpawns;
+                }
                 return newScene;
             }
             return null;
@@ -164,7 +167,9 @@ namespace Tap.Data {
             PlayerSpawns.Clear();
             WeaponSpawns.Clear();
             PowerupSpawns.Clear();
-            LevelLogic.Destroy();
+            if (LevelLogic != null) {
+                LevelLogic.Destroy();
+            }
         }
 
         public bool ReloadScript() {

@@ -547,6 +547,7 @@ namespace Tap.Entities
 		{
 			if (ChildrenAsIAttachables.Count <= 4)
 			{
+				shootingTimer.Stop();
 				return;
 			}
 

@@ -384,13 +384,13 @@ namespace Tap.Screens
 			GameData.ResetScore();
 
 			// Show decorative graphics
-			assets.Sprites.FindSpritesWithNameContaining("levelArrow1").Visible = true;
-			assets.Sprites.FindSpritesWithNameContaining("levelArrow2").Visible = true;
-			assets.Sprites.FindSpritesWithNameContaining("levelConfirm").Visible = true;
-			assets.Sprites.FindSpritesWithNameContaining("levelBack").Visible = true;
-			assets.Sprites.FindSpritesWithNameContaining("levelOptions").Visible = true;
+			assets.Sprites.FindSpritesWithNameContaining("levelArrow1")[0].Visible = true;
+			assets.Sprites.FindSpritesWithNameContaining("levelArrow2")[0].Visible = true;
+			assets.Sprites.FindSpritesWithNameContaining("levelConfirm")[0].Visible = true;
+			assets.Sprites.FindSpritesWithNameContaining("levelBack")[0].Visible = true;
+			assets.Sprites.FindSpritesWithNameContaining("levelOptions")[0].Visible = true;
 
-			assets.Sprites.FindSpritesWithNameContaining("levelFrame").Visible = true;
+			assets.Sprites.FindSpritesWithNameContaining("levelFrame")[0].Visible = true;
 			assets.Sprites.FindByName("levelShuriken").Visible = true;
 			assets.Sprites.FindByName("levelShowGuide").Visible = true;
 			assets.Texts.FindByName("levelShowGuide").Visible = true;

@@ -240,7 +240,6 @@ namespace Tap.Screens
 				if(!startCountdownTimer.Enabled && !endRoundTimer.Enabled)
 				{
 					UpdatePlayers();
-                    UpdatePlayers();
 					UpdateWeapons();
 					UpdatePowerups();
 					powerupSpawnTimer.Update(TimeManager.LastUpdateGameTime);
@@ -834,7 +833,10 @@ namespace Tap.Screens
 			//Reset Victory Condition
 			VictoryCondition.ResetRoundStatus();
 			scoreHelper.Hide();
-			level.LevelLogic.Reset();
+			if (level.LevelLogic != null)
+			{
+				level.LevelLogic.Reset();
+			}
 			ReviveAndRepositionAll();
 			SoundPlayer.PlayMenuSound("RoundFight");
 		}

@@ -99,9 +99,9 @@ namespace Tap.Utilities.Camera
 
             if (count > 1)
             {
-                // Half the sum of the absolute extremes. For example, max 8 and min -4 give (8 +
-                // 4) / 2 = 6. With one object or none, the default width is kept.
-                shownWorldWidth = (System.Math.Abs(maximumXOfPlayers) + System.Math.Abs(minimumXOfPlayers)) / 2;
+                // Half the spread of the extremes. For example, max 8 and min -4 give (8 -
+                // -4) / 2 = 6. With one object or none, the default width is kept.
+                shownWorldWidth = (maximumXOfPlayers - minimumXOfPlayers) / 2;
             }
 
             if (shownWorldWidth < 6)
@@ -113,7 +113,7 @@ namespace Tap.Utilities.Camera
 
             if (count > 1)
             {
-                shownWorldHeight = (System.Math.Abs(maximumYOfPlayers) + System.Math.Abs(minimumYOfPlayers)) / 2; // Units tall
+                shownWorldHeight = (maximumYOfPlayers - minimumYOfPlayers) / 2; // Units tall
             }
 
 

@@ -147,8 +147,9 @@ namespace Tap.Tests
             GameRunner game;
             Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
             BasePlayer player = level.Players[0];
+            GameData.Players[0].KillScore = 1;
             game.StepUntil(() => player.IsFalling);
-            Assert.Equal(-1, GameData.Players[0].KillScore);
+            Assert.Equal(0, GameData.Players[0].KillScore);
             game.StepUntil(() => !player.IsAlive);
             game.StepUntil(() => player.IsAlive);
             Assert.Equal(0, level.Players[0].X);

@@ -563,7 +563,7 @@ namespace Tap.Entities
 			if (lastState != PlayerState.Shooting && playerState != PlayerState.Dead)
 			{
 				playerState = lastState;
-				VisibleRepresentation.Sprites.FindByName("player").CurrentChainName = (playerState == PlayerState.Walking) ? "Walk" : "Jump";
+				VisibleRepresentation.Sprites.FindByName("player").CurrentChainName = (playerState == PlayerState.Walking) ? "Walk" : (playerState == PlayerState.Idle) ? "Idle" : "Jump";
 				VisibleRepresentation.Sprites.FindByName("player").CurrentFrameIndex = 0;
 			}
 			else

@@ -339,6 +339,11 @@ namespace Tap.Entities
 
                 // If Quad damage, play the 'Fire' cue.
 
+                if (quadDamageSound != null)
+                {
+                    quadDamageSound.Stop(AudioStopOptions.Immediate);
+                    quadDamageSound.Dispose();
+                }
                 quadDamageSound = SoundPlayer.GetCue("Fire");
                 quadDamageSound.Play();
           
@@ -374,6 +379,7 @@ namespace Tap.Entities
                     Acceleration.X = 0.0f;
                     Acceleration.Y = 0.0f;
                     FrozenRotationVelocity = RotationZVelocity;
+                    RotationZVelocity = 0.0f;
                     FrozenRotationSpeed = RotationSpeed;
                     RotationSpeed = 0.0f;
                 }

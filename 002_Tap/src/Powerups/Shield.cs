@@ -15,7 +15,7 @@ namespace Tap.Powerups
         private BasePlayer originalPlayer;
         public string Name
         {
-            get { return "Tap"; }
+            get { return "Shield"; }
         }
 
         public string Description

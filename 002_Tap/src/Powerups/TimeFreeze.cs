@@ -36,7 +36,7 @@ namespace Tap.Powerups
 
         public String Description
         {
-            get { return "Player speed increases for quicker reactions!"; }
+            get { return "Everyone else and every weapon freeze in place!"; }
         }
 
         public void Apply(BasePlayer originalplayer)

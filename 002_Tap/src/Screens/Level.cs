@@ -365,7 +365,10 @@ namespace Tap.Screens
 						//This get's a bit silly, is there a better way?
 						var playerState = GameData.Players.First(p => p.PlayerNumber == player.PlayerNumber);
 
-						playerState.KillScore--;
+						if (playerState.KillScore > 0)
+						{
+							playerState.KillScore--;
+						}
 
 						if (!player.playerSpawnTimer.Enabled)
 						{
@@ -485,7 +488,7 @@ namespace Tap.Screens
 					if (powerup.Name.Equals("Damage"))
 					{
 						if (player.HasWeapon && player.Weapon.QuadDamage) //only one powerup per player
-							break;
+							continue;
 						p = new Damage();
 					}
 					else if (powerup.Name.Equals("Shield"))

@@ -122,6 +122,7 @@ namespace Tap.Screens
                 {
                     SoundPlayer.PlayMenuSound("Start");
                     ReturnToLevelSelect();
+                    return;
                 }
             }
             returnToLevelSelectTimer.Update(FlatRedBall.TimeManager.LastUpdateGameTime);

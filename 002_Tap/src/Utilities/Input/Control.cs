@@ -228,6 +228,10 @@ namespace Tap.Utilities.Input
                     Cancel = state.Buttons.B == ButtonState.Pressed;
                     Ybutton = state.Buttons.Y == ButtonState.Pressed;
                 }
+                else
+                {
+                    Up = Down = Left = Right = Jump = Fire = Block = Back = Start = Ok = Cancel = Ybutton = false;
+                }
             }
         }
 

@@ -132,9 +132,9 @@ namespace Tap.Levels
                     }
                 }
 
-                foreach (var player in this.Level.Weapons)
+                foreach (var weapon in this.Level.Weapons)
                 {
-                    foreach (var visual in player.VisibleRepresentation.Sprites)
+                    foreach (var visual in weapon.VisibleRepresentation.Sprites)
                     {
                         visual.Blue = 0.1f;
                         visual.ColorOperation = FlatRedBall.Graphics.ColorOperation.Add;

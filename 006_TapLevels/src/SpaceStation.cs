@@ -24,9 +24,9 @@ namespace Tap.Levels
 
         public void Activity()
         {
-            foreach (Sprite rotatingAsteroid in Level.Visuals.Sprites.FindSpritesWithNameContaining("forcefield"))
+            foreach (Sprite forceField in Level.Visuals.Sprites.FindSpritesWithNameContaining("forcefield"))
             {
-                rotatingAsteroid.Alpha = random.Next(500, 1000) / 1000f;
+                forceField.Alpha = random.Next(500, 1000) / 1000f;
             }
         }
 

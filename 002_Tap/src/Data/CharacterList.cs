@@ -83,7 +83,7 @@ namespace Tap.Data
 			}
 			else
 			{
-				sprite.CurrentChainName = sprite.CurrentChainName = name;
+				sprite.CurrentChainName = name;
 				SelectedCharacter = name;
 			}
 				

@@ -28,9 +28,9 @@ namespace Tap.Data
             return spawns;
         }
 
-        public static Vector3 GetTextPosition(Scene scene, string maneStartingWith)
+        public static Vector3 GetTextPosition(Scene scene, string nameStartingWith)
         {
-            Text text = scene.Texts.FindByName(maneStartingWith);
+            Text text = scene.Texts.FindByName(nameStartingWith);
             // Stays at the origin when no text has that name, and callers can't tell that apart
             // from a text placed at the origin.
             Vector3 textPosition = new Vector3(0, 0, 0);

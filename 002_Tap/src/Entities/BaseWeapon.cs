@@ -309,11 +309,11 @@ namespace Tap.Entities
         public void Fire(BasePlayer player, int bounceCount)
         {
 
-            var checkforDamagePowerup = player.Powerups.FirstOrDefault(p => p.Name.Equals("Damage"));
+            var damagePowerup = player.Powerups.FirstOrDefault(p => p.Name.Equals("Damage"));
             
-            if(checkforDamagePowerup != null)
+            if(damagePowerup != null)
             {
-                player.RemovePowerup(checkforDamagePowerup);             
+                player.RemovePowerup(damagePowerup);             
             }
 
 

@@ -144,7 +144,7 @@ namespace Tap.Error
             else
                 batch.DrawString( font, "Profile unable to send messages. Thanks for trying!", position + new Vector2( 0, 80 ), Color.Blue);
 
-            batch.DrawString( font, " You can help by sending the info below " + Environment.NewLine + " to support@syredor.com", position + new Vector2( 0, 195 ), Color.White );            
+            batch.DrawString( font, " You can help by sending the info below " + Environment.NewLine + " to " + email, position + new Vector2( 0, 195 ), Color.White );            
             batch.DrawString( font, " Press B to Exit", position + new Vector2(0, 280), Color.White);
             batch.DrawString( font, exception.Message, position + new Vector2( 0, 325 ), Color.White );
             batch.DrawString( font, exception.StackTrace, position + new Vector2( 0, 350 ), Color.White );

@@ -53,8 +53,7 @@ namespace Tap.Global
 
         #region Update
         /// <summary>
-        /// Runs every frame, and does nothing unless the flag is up and the list has at least one
-        /// player.
+        /// Runs every frame, and does nothing unless the timer is started.
         /// </summary>
         public override void Update(GameTime gameTime)
         {

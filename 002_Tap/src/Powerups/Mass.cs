@@ -53,7 +53,7 @@ namespace Tap.Powerups
             originalPlayerMass = player.Mass;
             originalPlayer.VisibleRepresentation.Sprites[0].ScaleX = 1.5f; //Test scaling the player up just a bit
             originalPlayer.VisibleRepresentation.Sprites[0].ScaleY = 1.5f;
-            player.Mass = (player.Mass * 20);
+            player.Mass = player.Mass * 20;
 
             player.AddPowerup(this);
             originalPlayer.HasShield = true;

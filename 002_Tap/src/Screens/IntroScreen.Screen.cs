@@ -12,7 +12,6 @@ using Tap.Utilities.Input;
 using Tap.Global;
 using Tap.Entities;
 using Tap.Data;
-using GuiderData = Tap.Global.Guide;
 
 namespace Tap.Screens
 {
@@ -724,10 +723,10 @@ namespace Tap.Screens
             Thread.Sleep(5);
             if (introProgress != GameData.PreloadingProgress)
             {
-                introProgress = (int)GameData.PreloadingProgress;
+                introProgress = GameData.PreloadingProgress;
                 assets.Sprites.FindSpritesWithNameContaining("introBar")[0].Visible = true;
-                assets.Sprites.FindSpritesWithNameContaining("introBar")[0].ScaleX = (int)GameData.PreloadingProgress / 5f;
-                assets.Sprites.FindSpritesWithNameContaining("introBar")[0].X = -20 + ((int)GameData.PreloadingProgress / 5f);
+                assets.Sprites.FindSpritesWithNameContaining("introBar")[0].ScaleX = GameData.PreloadingProgress / 5f;
+                assets.Sprites.FindSpritesWithNameContaining("introBar")[0].X = -20 + (GameData.PreloadingProgress / 5f);
             }
             if (GameData.PreloadingProgress == 100)
             {
@@ -994,7 +993,7 @@ namespace Tap.Screens
 				{
 					if (!levelStartLevelTimer.Enabled)
 					{
-						if (GuiderData.IsVisible)
+						if (Guide.IsVisible)
 							break;
 						// Test if trial level and we are the trial, prompt for buy
 						if (GameData.isTrial && !IsTrialLevel(levelCurrentTextIndex))

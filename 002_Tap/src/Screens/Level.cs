@@ -216,7 +216,7 @@ namespace Tap.Screens
 			Weapons.Add(weaponEntity);
 		}
 
-		private void InitializeDathTrail()
+		private void InitializeDeathTrail()
 		{
 
 		}
@@ -472,7 +472,7 @@ namespace Tap.Screens
 			}
 		}
 		
-		private void UpdeteTrailTrace()
+		private void UpdateTrailTrace()
 		{
 
 		}

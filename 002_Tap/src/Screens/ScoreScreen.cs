@@ -138,7 +138,7 @@ namespace Tap.Screens
             {
                 // First throws if a player in characters is no longer in GameData.Players. The
                 // text is refreshed on every call, so a score change shows on the next frame.
-                scoreList[scoreList.Keys.First(t => t == player.Key)].DisplayText = GameData.Players.First(p=>p.PlayerNumber == player.Key).CurrentScore.ToString();
+                scoreList[player.Key].DisplayText = GameData.Players.First(p=>p.PlayerNumber == player.Key).CurrentScore.ToString();
                 Player currentPlayer = GameData.Players.First(p => p.PlayerNumber == player.Key);
                 // Dead players lie on their side: players 2 and 4 rotate 270 degrees and players 1
                 // and 3 rotate 90 degrees. Survivors play Win upright. Chain and frame are set
@@ -178,7 +178,6 @@ namespace Tap.Screens
             character.VisibleRepresentation.Visible = true;
             character.VisibleRepresentation.Sprites.FindByName("player").Position.Z = 1;
             text.Scale = 2;
-            var sp = GameData.Players.First(p => p.PlayerNumber == playerNumber);
 
             switch (playerNumber)
             {

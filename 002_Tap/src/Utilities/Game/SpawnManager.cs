@@ -28,7 +28,7 @@ namespace Tap.Utilities.Game
                 Vector3 weaponPosition = remainingWeaponSpawns[rand];
 
                 player.SpawnPosition = position;
-                player.WeaponSpawnPosition = remainingWeaponSpawns[rand];
+                player.WeaponSpawnPosition = weaponPosition;
 
                 remainingPlayerSpawns.Remove(position);
                 remainingWeaponSpawns.Remove(weaponPosition);

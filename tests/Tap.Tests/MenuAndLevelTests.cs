@@ -48,8 +48,8 @@ namespace Tap.Tests
             var game = new GameRunner();
             GameData.isTrial = false;
             game.ToLevelSelect();
-            Assert.True(JobTests.IntroAssets.Sprites.FindByName("levelRandom").Visible);
-            Assert.False(JobTests.IntroAssets.Sprites.FindByName("levelTrial").Visible);
+            Assert.True(PlayTests.IntroAssets.Sprites.FindByName("levelRandom").Visible);
+            Assert.False(PlayTests.IntroAssets.Sprites.FindByName("levelTrial").Visible);
             game.Press(Keys.Enter);
             game.StepUntil<LoadingScreen>();
             Assert.Contains(GameData.LevelNameToLoad, LevelLoader.GetLevelDescriptions("Global").Select(level => level.Name));
@@ -99,7 +99,7 @@ namespace Tap.Tests
         public void PauseMenuEntriesLeadWhereTheySay(int downPresses, Type screen, GameData.MenuState menu)
         {
             GameRunner game;
-            JobTests.StartLevel(out game, reviveOnDeath: true);
+            PlayTests.StartLevel(out game, reviveOnDeath: true);
             game.Wait(2.5);
             game.Press(Keys.Enter);
             for (int i = 0; i < downPresses; i++)
@@ -114,7 +114,7 @@ namespace Tap.Tests
         public void ResumeAndCancelBothUnpause()
         {
             GameRunner game;
-            Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
+            Level level = PlayTests.StartLevel(out game, reviveOnDeath: true);
             game.Wait(2.5);
             game.Press(Keys.Enter);
             game.Press(Keys.Up);
@@ -134,7 +134,7 @@ namespace Tap.Tests
         public void APlayerPicksUpTheWeaponHeStandsOn()
         {
             GameRunner game;
-            Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
+            Level level = PlayTests.StartLevel(out game, reviveOnDeath: true);
             game.Wait(2.1);
             game.Step(2);
             Assert.True(level.Players[0].HasWeapon);
@@ -145,7 +145,7 @@ namespace Tap.Tests
         public void FallingOffTheLevelCostsAKillAndRespawns()
         {
             GameRunner game;
-            Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
+            Level level = PlayTests.StartLevel(out game, reviveOnDeath: true);
             BasePlayer player = level.Players[0];
             GameData.Players[0].KillScore = 1;
             game.StepUntil(() => player.IsFalling);
@@ -159,7 +159,7 @@ namespace Tap.Tests
         public void APlayersActivityRunsOnceAFrame()
         {
             GameRunner game;
-            Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
+            Level level = PlayTests.StartLevel(out game, reviveOnDeath: true);
             game.Wait(2.5);
             var frames = new FrameCounter();
             level.Players[0].Powerups.Add(frames);
@@ -175,7 +175,7 @@ namespace Tap.Tests
             foreach (string file in new[] { "/Scene.xnb", "/Collision.xnb" })
                 System.IO.File.Copy(LevelLoader.LevelsFolder + "SpaceStation" + file, folder + file, true);
             GameRunner game;
-            JobTests.StartLevel(out game, levelName: "NoLogic");
+            PlayTests.StartLevel(out game, levelName: "NoLogic");
             VictoryCondition.RoundsToWin = 2;
             game.StepUntil<WinScreen>();
         }
@@ -195,7 +195,7 @@ namespace Tap.Tests
         public void AWeaponBackFromABounceKillsItsThrowerButAShieldBouncesItOnce()
         {
             GameRunner game;
-            Level level = JobTests.StartLevel(out game, reviveOnDeath: true);
+            Level level = PlayTests.StartLevel(out game, reviveOnDeath: true);
             BasePlayer player = level.Players[0];
             BaseWeapon weapon = level.Weapons[0];
             game.Wait(2.1);

@@ -19,8 +19,8 @@ using Xunit;
 
 namespace Tap.Tests
 {
-    /// <summary>One test for each job the game offers, started the way a player starts it.</summary>
-    public class JobTests
+    /// <summary>What the game offers a player, each started the way a player starts it.</summary>
+    public class PlayTests
     {
         /// <summary>The intro screen's scene, as its content manager holds it.</summary>
         internal static Scene IntroAssets
@@ -50,7 +50,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job01_StartTheGame()
+        public void StartTheGame()
         {
             var game = new GameRunner();
 
@@ -62,7 +62,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job02_IntroLogosLeadToWelcome()
+        public void IntroLogosLeadToWelcome()
         {
             var game = new GameRunner();
             Assert.Equal(GameData.MenuState.Intro, GameData.menuState);
@@ -74,7 +74,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job03_WelcomeStartMakesPlayerOne()
+        public void WelcomeStartMakesPlayerOne()
         {
             var game = new GameRunner();
             game.Wait(3.5);
@@ -87,7 +87,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job04_PlayerSelectJoinsPicksAndConfirms()
+        public void PlayerSelectJoinsPicksAndConfirms()
         {
             TestContent.CharacterList("Avery", "Becca", "Casey");
             var game = new GameRunner();
@@ -106,7 +106,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job05_LevelSelectInTrialPlaysOnlyTheTrialLevel()
+        public void LevelSelectInTrialPlaysOnlyTheTrialLevel()
         {
             var game = new GameRunner();
             game.ToLevelSelect();
@@ -130,7 +130,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job06_OptionsChangeTheRules()
+        public void OptionsChangeTheRules()
         {
             var game = new GameRunner();
             game.ToPlayerSelect();
@@ -156,7 +156,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job07_LoadingScreenShowsASplashAndLoadsTheLevel()
+        public void LoadingScreenShowsASplashAndLoadsTheLevel()
         {
             GameRunner.FreshStart();
             GameData.Players.Add(new Player(1, GameData.Controllers[4]) { Name = "Avery" });
@@ -171,7 +171,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job08_PlayARoundToTheWinScreen()
+        public void PlayARoundToTheWinScreen()
         {
             GameRunner game;
             Level level = StartLevel(out game);
@@ -198,7 +198,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job09_APowerupSpawnsAndIsTaken()
+        public void APowerupSpawnsAndIsTaken()
         {
             GameRunner game;
             Level level = StartLevel(out game, reviveOnDeath: true);
@@ -228,7 +228,7 @@ namespace Tap.Tests
         [InlineData("ConstructionCarnage")]
         [InlineData("Frozen")]
         [InlineData("Vertically")]
-        public void Job10_EachLevelsLogicLoadsFromItsDllAndRuns(string levelName)
+        public void EachLevelsLogicLoadsFromItsDllAndRuns(string levelName)
         {
             var game = new GameRunner();
             var arena = new Arena(game, levelName, "Avery", "Blake");
@@ -243,7 +243,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job11_PauseAndGoToTheMainMenu()
+        public void PauseAndGoToTheMainMenu()
         {
             GameRunner game;
             Level level = StartLevel(out game, reviveOnDeath: true);
@@ -260,7 +260,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job12_ADisconnectedGamepadPausesTheGame()
+        public void ADisconnectedGamepadPausesTheGame()
         {
             GameRunner game;
             Level level = StartLevel(out game, reviveOnDeath: true, controller: 0);
@@ -272,7 +272,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job13_ScoreCardShowsScoresAndPoses()
+        public void ScoreCardShowsScoresAndPoses()
         {
             var game = new GameRunner();
             GameData.Players.Add(new Player(1, GameData.Controllers[4]) { Name = "Avery", CurrentScore = 3 });
@@ -293,7 +293,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job14_WinScreenNamesTheWinnerAndReturnsToLevelSelect()
+        public void WinScreenNamesTheWinnerAndReturnsToLevelSelect()
         {
             GameRunner.FreshStart();
             GameData.Players.Add(new Player(1, GameData.Controllers[4]) { Name = "Avery" });
@@ -308,7 +308,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job15_CrashScreenRefusesToSendAndExits()
+        public void CrashScreenRefusesToSendAndExits()
         {
             Exception crash;
             try
@@ -328,8 +328,11 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job16_MusicAndSoundPlay()
+        public void MusicAndSoundPlay()
         {
+            // The music as a new process has it: an earlier test may have left the victory song on.
+            typeof(Tap.Game).Assembly.GetType("Tap.Utilities.Audio.MusicPlayer")
+                .GetField("playingIntro", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             var game = new GameRunner();
             Assert.Equal("flzintro", MediaPlayer.Queue.ActiveSong.Name);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
@@ -357,7 +360,7 @@ namespace Tap.Tests
         }
 
         [Fact]
-        public void Job17_LeftAltEnterTogglesFullScreen()
+        public void LeftAltEnterTogglesFullScreen()
         {
             var game = new GameRunner();
             game.Press(Keys.LeftAlt, Keys.Enter);

@@ -67,8 +67,7 @@ namespace Tap.Screens
             BitmapFont font = GameData.GetMenuFont();
             hudLayer = hudCamera.AddLayer();
 
-            string t = "Please reconnect your controller to continue";
-            text = TextManager.AddText(t, hudLayer);
+            text = TextManager.AddText("Please reconnect your controller to continue", hudLayer);
             text.X = 0;
             text.Y = 5;
             text.Font = font;

@@ -16,9 +16,7 @@ namespace Tap.Utilities.Logic
 				var anAssembly = Assembly.LoadFrom(sourceCodeDLL);
 				var type = anAssembly.GetTypes()[0];
 
-				var result = Activator.CreateInstance(type) as ILevelLogic;
-
-				return result;
+				return Activator.CreateInstance(type) as ILevelLogic;
 			}
 
 			return null;
